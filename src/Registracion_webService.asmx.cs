@@ -9,9 +9,52 @@ using System.Data.SqlClient;
 using System.Net.Mail;
 using System.Net.Mime;
 using System.Web.Script.Serialization;
+using System.Web.Services;
+using System.Data;
 
 namespace PeldeTra_ws
 {
+    /// <summary>
+    /// Servicio web: consultas y comandos sobre la base de datos, y la lista de correo de Email Manager
+    /// </summary>
+    [WebService(Namespace = "http://tempuri.org/")]
+    public class Registracion_webService : System.Web.Services.WebService
+    {
+        /// <summary>
+        /// Ejecuta cada consulta y devuelve sus filas en las listas tipadas de DSTablas
+        /// </summary>
+        [WebMethod]
+        public DSTablas Consultar(DSConsultas oConsultas)
+        {
+            DataSet oDs = new DataSet();
+            foreach (cla_consultas oConsulta in oConsultas.Consultas)
+            {
+                Conexion oConexion = new Conexion();
+                if (!oConexion.Generar_DataTable(oConsulta.sPath_db, oConsulta.sTable, oConsulta.sConsulta))
+                {
+                    throw new Exception(oConexion.Error);
+                }
+                oConexion.Dt.TableName = oConsulta.sTable;
+                oDs.Tables.Add(oConexion.Dt);
+            }
+            return Convert_DS.ConvertToDsTablas(oDs);
+        }
+
+        /// <summary>
+        /// Ejecuta una sentencia de alteracion: Insert, Update, Delete
+        /// </summary>
+        [WebMethod]
+        public bool Ejecutar(string sDB, string sCommand)
+        {
+            Conexion oConexion = new Conexion();
+            if (!oConexion.ejecutar(sDB, sCommand))
+            {
+                throw new Exception(oConexion.Error);
+            }
+            return true;
+        }
+    }
+
     /// <summary>
     /// Plain data holder for one web customer profile; every member is a public auto-property with
     /// no validation, so any value set by a caller is kept as given.

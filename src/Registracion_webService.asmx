@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Registracion_webService.asmx.cs" Class="PeldeTra_ws.Registracion_webService" %>
