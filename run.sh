@@ -1,6 +1,8 @@
 #!/usr/bin/env bash
 # bash run.sh test   instala lo que falta, prepara la base, compila y corre las pruebas
 # bash run.sh start  lo mismo sin pruebas, y sirve http://127.0.0.1:8080/Registracion_webService.asmx
+# Ambos inician el sustituto de Email Manager (stubs/emailmanager.py) con la cuenta de src/Web.config,
+# y el programa lo alcanza por http_proxy.
 set -euo pipefail
 cd "$(dirname "$0")"
 raiz=$(pwd)
@@ -20,15 +22,21 @@ sql "select 1 from pg_roles where rolname = 'peldetra'" | grep -q 1 || sql "crea
 sql "select 1 from pg_database where datname = 'peldetra'" | grep -q 1 || sql "create database peldetra owner peldetra"
 PGPASSWORD=peldetra PGOPTIONS='--client-min-messages=warning' psql -q -h 127.0.0.1 -U peldetra -d peldetra -f db/schema.sql
 
+cuenta=$(for k in Dominio Usuario Password; do sed -n "s/.*key=\"$k\" value=\"\([^\"]*\)\".*/\1/p" src/Web.config; done)
+
 case "${1:-}" in
 test)
+    python3 stubs/emailmanager.py 8091 $cuenta 2> "$temp/emailmanager-test.log" &
+    trap "kill $!" EXIT
     dotnet build tests
-    dotnet test tests --no-build
+    http_proxy=http://127.0.0.1:8091 dotnet test tests --no-build
     ;;
 start)
     dotnet build src
     for f in "$temp"/*.pid; do [ -f "$f" ] && kill "$(cat "$f")" 2> /dev/null; rm -f "$f"; done
-    nohup fastcgi-mono-server4 /applications=/:"$raiz/src" /socket=tcp:127.0.0.1:9000 > "$temp/fastcgi.log" 2>&1 &
+    nohup python3 stubs/emailmanager.py 8081 $cuenta > "$temp/emailmanager.log" 2>&1 &
+    echo $! > "$temp/emailmanager.pid"
+    http_proxy=http://127.0.0.1:8081 nohup fastcgi-mono-server4 /applications=/:"$raiz/src" /socket=tcp:127.0.0.1:9000 > "$temp/fastcgi.log" 2>&1 &
     echo $! > "$temp/fastcgi.pid"
     cat > "$temp/nginx.conf" <<EOF
 pid $temp/nginx.pid;

@@ -53,6 +53,95 @@ namespace PeldeTra_ws
             }
             return true;
         }
+
+        //************************ Lista de correo de Email Manager *****************************
+        private API_V1_ Abrir_API()
+        {
+            API_V1_ oApi = new API_V1_();
+            if (!oApi.Open())
+            {
+                throw oApi.Error;
+            }
+            return oApi;
+        }
+
+        [WebMethod]
+        public DataTable exceptions(string language)
+        {
+            API_V1_ oApi = Abrir_API();
+            DataTable oDt = oApi.exceptions(language);
+            oApi.Close();
+            if (oApi.Error != null)
+            {
+                throw oApi.Error;
+            }
+            return oDt;
+        }
+
+        [WebMethod]
+        public bool contactBatchCreate(string metadata, bool check, bool update, bool info)
+        {
+            API_V1_ oApi = Abrir_API();
+            bool lRetorno = oApi.contactBatchCreate(metadata, check, update, info);
+            oApi.Close();
+            if (oApi.Error != null)
+            {
+                throw oApi.Error;
+            }
+            return lRetorno;
+        }
+
+        [WebMethod]
+        public int contactCount()
+        {
+            API_V1_ oApi = Abrir_API();
+            int iCantidad = oApi.contactCount();
+            oApi.Close();
+            if (oApi.Error != null)
+            {
+                throw oApi.Error;
+            }
+            return iCantidad;
+        }
+
+        [WebMethod]
+        public bool contacts(DateTime date_begin, DateTime date_end, string email, string order, int begin, int limit)
+        {
+            API_V1_ oApi = Abrir_API();
+            bool lRetorno = oApi.contacts(date_begin, date_end, email, order, begin, limit);
+            oApi.Close();
+            if (oApi.Error != null)
+            {
+                throw oApi.Error;
+            }
+            return lRetorno;
+        }
+
+        [WebMethod]
+        public bool contactUpdate(int cid, string name, string email, bool gender, DateTime date_birth)
+        {
+            API_V1_ oApi = Abrir_API();
+            bool lRetorno = oApi.contactUpdate(cid, name, email, gender, date_birth);
+            oApi.Close();
+            if (oApi.Error != null)
+            {
+                throw oApi.Error;
+            }
+            return lRetorno;
+        }
+
+        [WebMethod]
+        public bool Groups(int group_id)
+        {
+            API_V1_ oApi = Abrir_API();
+            bool lRetorno = oApi.Groups(group_id);
+            oApi.Close();
+            if (oApi.Error != null)
+            {
+                throw oApi.Error;
+            }
+            return lRetorno;
+        }
     }
 
     /// <summary>

@@ -1,0 +1,46 @@
+using System;
+using System.Data;
+using System.Linq;
+using Xunit;
+
+namespace PeldeTra_ws.Tests
+{
+    // Corren contra el sustituto de stubs/, que run.sh inicia y el programa alcanza por http_proxy
+    public class EmailManagerTests
+    {
+        private readonly Registracion_webService oServicio = new Registracion_webService();
+
+        private static string Nuevo_Email()
+        {
+            return Guid.NewGuid().ToString("N") + "@peldetra.test";
+        }
+
+        [Fact]
+        public void contactBatchCreate_suma_los_contactos_a_contactCount()
+        {
+            int iAntes = oServicio.contactCount();
+
+            Assert.True(oServicio.contactBatchCreate(Nuevo_Email() + "," + Nuevo_Email(), true, true, false));
+
+            Assert.Equal(iAntes + 2, oServicio.contactCount());
+        }
+
+        [Fact]
+        public void contactBatchCreate_de_una_direccion_sin_arroba_falla_con_el_mensaje_del_servidor()
+        {
+            Exception oError = Assert.Throws<Exception>(() => oServicio.contactBatchCreate("sin-arroba", true, true, false));
+            Assert.Contains("Dirección de correo inválida", oError.Message);
+        }
+
+        [Fact]
+        public void exceptions_devuelve_los_mensajes_del_idioma_pedido()
+        {
+            var lEs = oServicio.exceptions("es").Rows.Cast<DataRow>().Select(r => r["message"].ToString()).ToList();
+            var lEn = oServicio.exceptions("en").Rows.Cast<DataRow>().Select(r => r["message"].ToString()).ToList();
+
+            Assert.Contains("Método desconocido", lEs);
+            Assert.Contains("Unknown method", lEn);
+            Assert.DoesNotContain("Unknown method", lEs);
+        }
+    }
+}
