@@ -201,7 +201,7 @@ namespace PeldeTra_ws
             {
                 
                 string oMetodoJson = string.Empty;
-                string url2 = URL_metodo + apikey + "&metodo=groups&folder_id=111&parent_id=222&order=''&begin=0&limit=100";//http://api.emailmanager.com/1.0/?method=groups&folder_id=folder_id&parent_id=parent_id&order=order&begin=begin&limit=limit
+                string url2 = URL_metodo + apikey + "&method=groups&folder_id=111&parent_id=" + group_id + "&order=''&begin=0&limit=100";//http://api.emailmanager.com/1.0/?method=groups&folder_id=folder_id&parent_id=parent_id&order=order&begin=begin&limit=limit
 
                 using (WebClient webclient = new WebClient())
                 {
@@ -213,7 +213,14 @@ namespace PeldeTra_ws
                 StringReader reader = new StringReader(oMetodoJson);
                 dschange.ReadXml(reader, XmlReadMode.Auto);
 
-                return false;
+                //Evita errores
+                if (dschange.Tables["error"] != null)
+                {
+                    Ecentry_error = dschange.Tables["error"].Rows[0].ItemArray[0].ToString() + "  -  " + dschange.Tables["error"].Rows[0].ItemArray[1].ToString();
+                    Error = new Exception(Ecentry_error);
+                    return false;
+                }
+                return true;
             }
             catch (Exception PP_OBREREN_Error)
             {
@@ -289,7 +296,7 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contacts";
+                string url2 = URL_metodo + apikey + "&method=contacts&date_begin=" + date_begin.ToString("yyyy-MM-dd") + "&date_end=" + date_end.ToString("yyyy-MM-dd") + "&email=" + email + "&order=" + order + "&begin=" + begin + "&limit=" + limit;
 
                 //Respuesta desde la URL traiendo XML 
                 using (WebClient webclient = new WebClient())
@@ -318,7 +325,7 @@ namespace PeldeTra_ws
                         string lbl_contador = dtv.Rows[0].ItemArray[0].ToString().Trim();
 
                         int count = Convert.ToInt32(lbl_contador);
-                        return false;
+                        return true;
                     }
                 }
                 catch
@@ -406,7 +413,7 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contactUpdate";
+                string url2 = URL_metodo + apikey + "&method=contactUpdate&cid=" + cid + "&group_id=" + ID_Lista + "&name=" + name + "&email=" + email + "&gender=" + gender + "&birth_date=" + date_birth.ToString("yyyy-MM-dd");
                 //http://api.emailmanager.com/1.0/?method=contactUpdate&cid=cid&group_id=group_id&name=name&email=email&gender=mixed&metadata=metadata&birth_date=birth_date&anniversary_date=anniversary_date&phone=phone&cellular=cellular&zipcode=zipcode&address=address&url=url&other=other
 
                 using (WebClient webclient = new WebClient())
@@ -434,7 +441,7 @@ namespace PeldeTra_ws
                         string lbl_contador = dtv.Rows[0].ItemArray[0].ToString().Trim();
 
                         int count = Convert.ToInt32(lbl_contador);                        
-                        return false;
+                        return true;
                     }
                 }
                 catch

@@ -42,5 +42,37 @@ namespace PeldeTra_ws.Tests
             Assert.Contains("Unknown method", lEn);
             Assert.DoesNotContain("Unknown method", lEs);
         }
+
+        [Fact]
+        public void contacts_encuentra_solo_las_direcciones_guardadas()
+        {
+            string sEmail = Nuevo_Email();
+            Assert.True(oServicio.contactBatchCreate(sEmail, true, true, false));
+
+            Assert.True(oServicio.contacts(DateTime.Today.AddYears(-1), DateTime.Today, sEmail, "", 0, 10));
+            Assert.False(oServicio.contacts(DateTime.Today.AddYears(-1), DateTime.Today, Nuevo_Email(), "", 0, 10));
+        }
+
+        [Fact]
+        public void contactUpdate_cambia_el_email_de_un_contacto_y_falla_con_uno_inexistente()
+        {
+            Assert.True(oServicio.contactBatchCreate(Nuevo_Email(), true, true, false));
+            int iCid = oServicio.contactCount(); // el sustituto numera los contactos desde 1, en el orden en que los guarda
+            string sNuevo = Nuevo_Email();
+
+            Assert.True(oServicio.contactUpdate(iCid, "Ana", sNuevo, false, new DateTime(1990, 1, 2)));
+            Assert.True(oServicio.contacts(DateTime.Today.AddYears(-1), DateTime.Today, sNuevo, "", 0, 10));
+
+            Exception oError = Assert.Throws<Exception>(() => oServicio.contactUpdate(999999, "Ana", Nuevo_Email(), false, DateTime.Today));
+            Assert.Contains("Contacto inexistente", oError.Message);
+        }
+
+        [Fact]
+        public void Groups_es_true_para_el_grupo_que_llena_contactBatchCreate()
+        {
+            Assert.True(oServicio.contactBatchCreate(Nuevo_Email(), true, true, false));
+
+            Assert.True(oServicio.Groups(36));
+        }
     }
 }
