@@ -62,7 +62,7 @@ namespace PeldeTra_ws
             try
             {
                 //iniciar secion en la API de ecentry
-                string oMetodoURL = "http://api.emailmanager.com/1.0/?method=authentLogin&domain=" + Dominio + "&username=" + Usuario + "&password=" + Password;
+                string oMetodoURL = "http://api.emailmanager.com/1.0/?method=authentLogin&domain=" + WebUtility.UrlEncode(Dominio) + "&username=" + WebUtility.UrlEncode(Usuario) + "&password=" + WebUtility.UrlEncode(Password);
 
                 string sOpen = string.Empty;
 
@@ -237,7 +237,7 @@ namespace PeldeTra_ws
                 //Creacion de Variables y conexion
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string oMetodoURL = URL_metodo + apikey + "&method=contactBatchCreate&group_id=" + ID_Lista.ToString() + "&metadata=" + metadata+ "&checkupdate=true&info=false";                              
+                string oMetodoURL = URL_metodo + apikey + "&method=contactBatchCreate&group_id=" + ID_Lista.ToString() + "&metadata=" + WebUtility.UrlEncode(metadata) + "&check=" + check.ToString().ToLower() + "&update=" + update.ToString().ToLower() + "&info=" + info.ToString().ToLower();                              
 
                 //Respuesta desde la URL traiendo XML 
                 using (WebClient webclient = new WebClient())
@@ -265,16 +265,19 @@ namespace PeldeTra_ws
                     else
                     {
                         dtv = dschange.Tables["contact"];
-                        if (dtv.Rows[0].ItemArray[0].ToString().Trim() != "true")
+                        if (dtv.Rows[0]["create"].ToString().Trim() != "true")
                         {
-                            Ecentry_error = dtv.Rows[0].ItemArray[0].ToString() + "  -  " + dtv.Rows[0].ItemArray[1].ToString();
+                            Ecentry_error = dtv.Rows[0]["metadata"].ToString() + "  -  " + dtv.Rows[0]["info"].ToString();
                             Error = new Exception(Ecentry_error);
                             return false;
                         }                        
                     }                    
                 }
-                catch
+                catch (Exception D_X_E)
                 {
+                    // respuesta sin la tabla contact o sin filas: no consta que se hayan creado
+                    Error = D_X_E;
+                    return false;
                 }
 
                 Error = null;
@@ -296,7 +299,7 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contacts&date_begin=" + date_begin.ToString("yyyy-MM-dd") + "&date_end=" + date_end.ToString("yyyy-MM-dd") + "&email=" + email + "&order=" + order + "&begin=" + begin + "&limit=" + limit;
+                string url2 = URL_metodo + apikey + "&method=contacts&date_begin=" + date_begin.ToString("yyyy-MM-dd") + "&date_end=" + date_end.ToString("yyyy-MM-dd") + "&email=" + WebUtility.UrlEncode(email) + "&order=" + WebUtility.UrlEncode(order) + "&begin=" + begin + "&limit=" + limit;
 
                 //Respuesta desde la URL traiendo XML 
                 using (WebClient webclient = new WebClient())
@@ -381,8 +384,10 @@ namespace PeldeTra_ws
                         return count;
                     }
                 }
-                catch
+                catch (Exception D_X_E)
                 {
+                    Error = D_X_E;
+                    return -1;
                 }
 
                 Error = null;
@@ -413,7 +418,7 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contactUpdate&cid=" + cid + "&group_id=" + ID_Lista + "&name=" + name + "&email=" + email + "&gender=" + gender + "&birth_date=" + date_birth.ToString("yyyy-MM-dd");
+                string url2 = URL_metodo + apikey + "&method=contactUpdate&cid=" + cid + "&group_id=" + ID_Lista + "&name=" + WebUtility.UrlEncode(name) + "&email=" + WebUtility.UrlEncode(email) + "&gender=" + gender + "&birth_date=" + date_birth.ToString("yyyy-MM-dd");
                 //http://api.emailmanager.com/1.0/?method=contactUpdate&cid=cid&group_id=group_id&name=name&email=email&gender=mixed&metadata=metadata&birth_date=birth_date&anniversary_date=anniversary_date&phone=phone&cellular=cellular&zipcode=zipcode&address=address&url=url&other=other
 
                 using (WebClient webclient = new WebClient())

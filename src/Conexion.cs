@@ -90,6 +90,11 @@ namespace PeldeTra_ws
                 Error = "Error:" + e.Message;
                 lRetorno = false;
             }
+            finally
+            {
+                // la conexion se cierra tambien cuando la sentencia falla
+                if (dbcon != null) dbcon.Close();
+            }
             return (lRetorno);
         }
         public bool Generar_DataTable(string sDB,string Tabla)
@@ -178,7 +183,7 @@ namespace PeldeTra_ws
                         {
                             Datos.Add(myProperty.ColumnName.ToUpper(), myField[myProperty].ToString());
                         }
-                        Esquema.Add(myField["ColumnName"].ToString().ToUpper(), Datos);
+                        Esquema[myField["ColumnName"].ToString().ToUpper()] = Datos;
                     }
                     catch
                     { }
@@ -207,6 +212,11 @@ namespace PeldeTra_ws
                 Error = e.Message;
                 loDt = null;
                 lRetorno = false;
+            }
+            finally
+            {
+                // la conexion (y con ella el lector) se cierra tambien cuando la consulta falla
+                if (dbcon != null) dbcon.Close();
             }
             return (lRetorno);
         }

@@ -3,7 +3,8 @@
 # alcanza desde aqui. No es el servidor real: lo escribimos a partir de las llamadas y lecturas de
 # src/API_V1_.cs. Atiende como un proxy HTTP (el programa lo alcanza con http_proxy), guarda en
 # memoria lo que se le dice mientras corre y responde en el XML que API_V1_ lee con DataSet.ReadXml.
-# contactBatchCreate separa las direcciones de metadata con comas.
+# contactBatchCreate separa las direcciones de metadata con comas, las comprueba solo con check=true
+# y responde por cada una <contact><metadata/><create/><update/><info/></contact>, como anota API_V1_.
 #
 # Uso: python3 stubs/emailmanager.py PUERTO DOMINIO USUARIO PASSWORD
 import sys
@@ -60,15 +61,15 @@ def exceptions(p):
 def contactBatchCreate(p):
     respuesta = ""
     for email in [e.strip() for e in p.get("metadata", "").split(",") if e.strip()]:
-        if "@" not in email:
-            respuesta += fila("contact", ("create", "false"), ("info", MENSAJES[5]["es"] + ": " + email))
+        if p.get("check") == "true" and ("@" not in email or " " in email):
+            respuesta += fila("contact", ("metadata", email), ("create", "false"), ("update", ""), ("info", MENSAJES[5]["es"] + ": " + email))
             continue
         grupos.add(p.get("group_id", ""))
         cid = next((c for c, d in contactos.items() if d["email"] == email), None)
         if cid is None:
             cid = len(contactos) + 1
             contactos[cid] = {"email": email, "name": "", "group_id": p.get("group_id", "")}
-        respuesta += fila("contact", ("create", "true"), ("info", cid))
+        respuesta += fila("contact", ("metadata", email), ("create", "true"), ("update", ""), ("info", cid))
     return respuesta
 
 

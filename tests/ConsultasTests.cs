@@ -45,9 +45,18 @@ namespace PeldeTra_ws.Tests
             Assert.Equal("nuevo", Assert.Single(oServicio.Consultar(oConsultas).Tparametros).par_cdescripcion);
         }
 
-        [Fact]
-        public void Un_error_de_la_base_vuelve_como_excepcion_con_su_mensaje()
+        private static long Conexiones_abiertas()
         {
+            var oConexion = new Conexion();
+            oConexion.Generar_DataTable(sDB, "conexiones", "select count(*) from pg_stat_activity where datname = current_database()");
+            return (long)oConexion.Dt.Rows[0][0];
+        }
+
+        [Fact]
+        public void Un_error_de_la_base_vuelve_como_excepcion_con_su_mensaje_y_libera_la_conexion()
+        {
+            long iConexiones = Conexiones_abiertas();
+
             Exception oError = Assert.Throws<Exception>(() => oServicio.Ejecutar(sDB, "update parametros set no_existe = 1"));
             Assert.Contains("no_existe", oError.Message);
 
@@ -55,6 +64,14 @@ namespace PeldeTra_ws.Tests
             oConsultas.AddConsulta("select * from tabla_inexistente", "parametros", sDB);
             oError = Assert.Throws<Exception>(() => oServicio.Consultar(oConsultas));
             Assert.Contains("tabla_inexistente", oError.Message);
+
+            // un error que retuviera su conexion haria abrir otra a cada vuelta
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Throws<Exception>(() => oServicio.Ejecutar(sDB, "update parametros set no_existe = 1"));
+                Assert.Throws<Exception>(() => oServicio.Consultar(oConsultas));
+            }
+            Assert.Equal(iConexiones, Conexiones_abiertas());
         }
 
         [Fact]

@@ -26,10 +26,16 @@ namespace PeldeTra_ws.Tests
         }
 
         [Fact]
-        public void contactBatchCreate_de_una_direccion_sin_arroba_falla_con_el_mensaje_del_servidor()
+        public void contactBatchCreate_comprueba_las_direcciones_solo_con_check_y_falla_sin_contactos_en_la_respuesta()
         {
             Exception oError = Assert.Throws<Exception>(() => oServicio.contactBatchCreate("sin-arroba", true, true, false));
             Assert.Contains("Dirección de correo inválida", oError.Message);
+
+            // sin check el servidor no la comprueba
+            Assert.True(oServicio.contactBatchCreate("sin-arroba", false, true, false));
+
+            // una respuesta sin contactos no es un alta
+            Assert.ThrowsAny<Exception>(() => oServicio.contactBatchCreate("", true, true, false));
         }
 
         [Fact]
@@ -46,7 +52,7 @@ namespace PeldeTra_ws.Tests
         [Fact]
         public void contacts_encuentra_solo_las_direcciones_guardadas()
         {
-            string sEmail = Nuevo_Email();
+            string sEmail = "ana+" + Nuevo_Email();
             Assert.True(oServicio.contactBatchCreate(sEmail, true, true, false));
 
             Assert.True(oServicio.contacts(DateTime.Today.AddYears(-1), DateTime.Today, sEmail, "", 0, 10));
