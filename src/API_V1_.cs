@@ -49,7 +49,7 @@ namespace PeldeTra_ws
         private string sRto = string.Empty;
         private API_V1_.State estado;
         private string apikey = string.Empty;
-        DataTable dt_xxception = new DataTable();
+        DataTable dt_exception = new DataTable();
         public string Ecentry_error = string.Empty;
         
         public API_V1_()
@@ -91,12 +91,12 @@ namespace PeldeTra_ws
                     apikey = dschange.Tables["authent"].Rows[0].ItemArray[0].ToString();
                 }
             }
-            catch (Exception s)
+            catch (Exception e)
             {
                 //Evitar error de inicio, error de conexion a internet
                 estado = API_V1_.State.Desconectado;
                 apikey = string.Empty;
-                Error = s;
+                Error = e;
                 return false;
             }
 
@@ -183,9 +183,9 @@ namespace PeldeTra_ws
                 //Retornar datos
                 return dschange.Tables["exception"];
             }
-            catch (Exception PP_OBREREN_Error)
+            catch (Exception e)
             {
-                Error = PP_OBREREN_Error;
+                Error = e;
                 return null;
             }
         }
@@ -222,9 +222,9 @@ namespace PeldeTra_ws
                 }
                 return true;
             }
-            catch (Exception PP_OBREREN_Error)
+            catch (Exception e)
             {
-                Error = PP_OBREREN_Error;
+                Error = e;
                 return false;
             }
         }
@@ -273,19 +273,19 @@ namespace PeldeTra_ws
                         }                        
                     }                    
                 }
-                catch (Exception D_X_E)
+                catch (Exception e)
                 {
                     // respuesta sin la tabla contact o sin filas: no consta que se hayan creado
-                    Error = D_X_E;
+                    Error = e;
                     return false;
                 }
 
                 Error = null;
                 return true;
             }
-            catch (Exception D_X_E)
+            catch (Exception e)
             {
-                Error = D_X_E;
+                Error = e;
                 return false;
             }
         }
@@ -338,9 +338,9 @@ namespace PeldeTra_ws
                 Error = null;
                 return false;
             }
-            catch (Exception D_X_E)
+            catch (Exception e)
             {
-                Error = D_X_E;
+                Error = e;
                 return false;
             }
         }
@@ -384,18 +384,18 @@ namespace PeldeTra_ws
                         return count;
                     }
                 }
-                catch (Exception D_X_E)
+                catch (Exception e)
                 {
-                    Error = D_X_E;
+                    Error = e;
                     return -1;
                 }
 
                 Error = null;
                 return -1;
             }
-            catch (Exception D_X_E)
+            catch (Exception e)
             {
-                Error = D_X_E;
+                Error = e;
                 return -1;
             }
         }
@@ -456,9 +456,9 @@ namespace PeldeTra_ws
                 Error = null;
                 return false;
             }
-            catch (Exception D_X_E)
+            catch (Exception e)
             {
-                Error = D_X_E;
+                Error = e;
                 return false;
             }
         }
