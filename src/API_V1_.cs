@@ -47,7 +47,7 @@ namespace PeldeTra_ws
 
         public Exception Error;
         private string sRto = string.Empty;
-        private API_V1_.State estado;
+        private State estado;
         private string apikey = string.Empty;
         DataTable dt_exception = new DataTable();
         public string Ecentry_error = string.Empty;
@@ -87,14 +87,14 @@ namespace PeldeTra_ws
                 else
                 {
                     //Cuando todo esta correcto.
-                    estado = API_V1_.State.Conectado;
+                    estado = State.Conectado;
                     apikey = dschange.Tables["authent"].Rows[0].ItemArray[0].ToString();
                 }
             }
             catch (Exception e)
             {
                 //Evitar error de inicio, error de conexion a internet
-                estado = API_V1_.State.Desconectado;
+                estado = State.Desconectado;
                 apikey = string.Empty;
                 Error = e;
                 return false;
@@ -107,7 +107,7 @@ namespace PeldeTra_ws
         public bool Close()
         {
             //Comprobacion si existe apikey, si existe hay sesion
-            if (estado == API_V1_.State.Conectado)
+            if (estado == State.Conectado)
             {
                 string oMetodoURL = "http://api.emailmanager.com/1.0/?method=authentLogout&apikey=" + apikey;
                 string sClose = string.Empty;
@@ -136,7 +136,7 @@ namespace PeldeTra_ws
                     {
                         if ("true" == dschange.Tables["authent"].Rows[0].ItemArray[0].ToString())
                         {                            
-                            estado = API_V1_.State.Desconectado;
+                            estado = State.Desconectado;
                             apikey = string.Empty;
                         }
                     }
@@ -200,17 +200,17 @@ namespace PeldeTra_ws
             try
             {
                 
-                string oMetodoJson = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=groups&folder_id=111&parent_id=" + group_id + "&order=''&begin=0&limit=100";//http://api.emailmanager.com/1.0/?method=groups&folder_id=folder_id&parent_id=parent_id&order=order&begin=begin&limit=limit
+                string msjXML = string.Empty;
+                string oMetodoURL = URL_metodo + apikey + "&method=groups&folder_id=111&parent_id=" + group_id + "&order=''&begin=0&limit=100";//http://api.emailmanager.com/1.0/?method=groups&folder_id=folder_id&parent_id=parent_id&order=order&begin=begin&limit=limit
 
                 using (WebClient webclient = new WebClient())
                 {
-                    oMetodoJson = webclient.DownloadString(url2);
+                    msjXML = webclient.DownloadString(oMetodoURL);
                 }
 
                 //Limpiar XML
                 DataSet dschange = new DataSet();
-                StringReader reader = new StringReader(oMetodoJson);
+                StringReader reader = new StringReader(msjXML);
                 dschange.ReadXml(reader, XmlReadMode.Auto);
 
                 //Evita errores
@@ -237,7 +237,7 @@ namespace PeldeTra_ws
                 //Creacion de Variables y conexion
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string oMetodoURL = URL_metodo + apikey + "&method=contactBatchCreate&group_id=" + ID_Lista.ToString() + "&metadata=" + WebUtility.UrlEncode(metadata) + "&check=" + check.ToString().ToLower() + "&update=" + update.ToString().ToLower() + "&info=" + info.ToString().ToLower();                              
+                string oMetodoURL = URL_metodo + apikey + "&method=contactBatchCreate&group_id=" + ID_Lista + "&metadata=" + WebUtility.UrlEncode(metadata) + "&check=" + check.ToString().ToLower() + "&update=" + update.ToString().ToLower() + "&info=" + info.ToString().ToLower();                              
 
                 //Respuesta desde la URL traiendo XML 
                 using (WebClient webclient = new WebClient())
@@ -299,12 +299,12 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contacts&date_begin=" + date_begin.ToString("yyyy-MM-dd") + "&date_end=" + date_end.ToString("yyyy-MM-dd") + "&email=" + WebUtility.UrlEncode(email) + "&order=" + WebUtility.UrlEncode(order) + "&begin=" + begin + "&limit=" + limit;
+                string oMetodoURL = URL_metodo + apikey + "&method=contacts&date_begin=" + date_begin.ToString("yyyy-MM-dd") + "&date_end=" + date_end.ToString("yyyy-MM-dd") + "&email=" + WebUtility.UrlEncode(email) + "&order=" + WebUtility.UrlEncode(order) + "&begin=" + begin + "&limit=" + limit;
 
                 //Respuesta desde la URL traiendo XML 
                 using (WebClient webclient = new WebClient())
                 {
-                    msjXML = webclient.DownloadString(url2);
+                    msjXML = webclient.DownloadString(oMetodoURL);
                 }
 
                 //Trasformar XML
@@ -354,11 +354,11 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contactCount";//http://api.emailmanager.com/1.0/?method=contactCount
+                string oMetodoURL = URL_metodo + apikey + "&method=contactCount";//http://api.emailmanager.com/1.0/?method=contactCount
 
                 using (WebClient webclient = new WebClient())
                 {
-                    msjXML = webclient.DownloadString(url2);
+                    msjXML = webclient.DownloadString(oMetodoURL);
                 }
 
                 DataSet dschange = new DataSet();
@@ -418,12 +418,12 @@ namespace PeldeTra_ws
 
                 DataTable dtv = new DataTable();
                 string msjXML = string.Empty;
-                string url2 = URL_metodo + apikey + "&method=contactUpdate&cid=" + cid + "&group_id=" + ID_Lista + "&name=" + WebUtility.UrlEncode(name) + "&email=" + WebUtility.UrlEncode(email) + "&gender=" + gender + "&birth_date=" + date_birth.ToString("yyyy-MM-dd");
+                string oMetodoURL = URL_metodo + apikey + "&method=contactUpdate&cid=" + cid + "&group_id=" + ID_Lista + "&name=" + WebUtility.UrlEncode(name) + "&email=" + WebUtility.UrlEncode(email) + "&gender=" + gender + "&birth_date=" + date_birth.ToString("yyyy-MM-dd");
                 //http://api.emailmanager.com/1.0/?method=contactUpdate&cid=cid&group_id=group_id&name=name&email=email&gender=mixed&metadata=metadata&birth_date=birth_date&anniversary_date=anniversary_date&phone=phone&cellular=cellular&zipcode=zipcode&address=address&url=url&other=other
 
                 using (WebClient webclient = new WebClient())
                 {
-                    msjXML = webclient.DownloadString(url2);
+                    msjXML = webclient.DownloadString(oMetodoURL);
                 }
 
                 DataSet dschange = new DataSet();
