@@ -200,20 +200,20 @@ namespace PeldeTra_ws
                                 catch (Exception ex3)
                                 {
                                     throw new Exception(" ERROR CONVERSION DE DATOS \n" + "TABLA :" + tabla.Trim()
-                                        + "\n COLUMNA :" + scampo + "\n ERRROR 1 :" + ex.Message.ToString()              
-                                        + "\n\nERRROR 3 :" + ex3.Message.ToString());
+                                        + "\n COLUMNA :" + scampo + "\n ERRROR 1 :" + ex.Message              
+                                        + "\n\nERRROR 3 :" + ex3.Message);
                                 }                                                              
                             }
 
                             // No se pudo solucionar el error
                             throw new Exception(" ERROR CONVERSION DE DATOS \n" + "TABLA :" + tabla.Trim()
-                                                + "\n COLUMNA :" + scampo + "\n ERRROR 1 :" + ex.Message.ToString());                                 
+                                                + "\n COLUMNA :" + scampo + "\n ERRROR 1 :" + ex.Message);                                 
                         }
                         catch (Exception ex2)
                         {
                             throw new Exception(" ERROR CONVERSION DE DATOS \n" + "TABLA :" + tabla.Trim()
-                                                + "\n COLUMNA :" + scampo + "\n ERRROR 1 :" + ex.Message.ToString()
-                                                + "\n\nERRROR 2 :" + ex2.Message.ToString());
+                                                + "\n COLUMNA :" + scampo + "\n ERRROR 1 :" + ex.Message
+                                                + "\n\nERRROR 2 :" + ex2.Message);
                         }
                     }
                 }
