@@ -145,8 +145,7 @@ namespace PeldeTra_ws
     }
 
     /// <summary>
-    /// Plain data holder for one web customer profile; every member is a public auto-property with
-    /// no validation, so any value set by a caller is kept as given.
+    /// Datos del perfil de un cliente web
     /// </summary>
     public class ClienteWeb
     {
@@ -162,25 +161,15 @@ namespace PeldeTra_ws
         public string Pais { get; set; }
         public string Comentarios { get; set; }
         public string Direccion { get; set; }
-        /// <summary>
-        /// DateTime is a value type, so an unset date reads as DateTime.MinValue rather than null;
-        /// the same holds for FechaMod, fechaultimoingreso and FechaCumple.
-        /// </summary>
         public DateTime Fecha { get; set; }
         public string Password { get; set; }
         public string Telefono { get; set; }
         public string Localidad { get; set; }
         public int Mac { get; set; }
-        /// <summary>
-        /// Int32 defaults to 0, so an unset preference reads as 0, as does RecibePromo.
-        /// </summary>
         public Int32 RecibeNews { get; set; }
         public Int32 RecibePromo { get; set; }
         public string Fax { get; set; }
         public string calle { get; set; }
-        /// <summary>
-        /// An unset street number or floor reads as 0, the same as an explicit 0.
-        /// </summary>
         public Int32 numero { get; set; }
         public Int32 piso { get; set; }
         public string dpto { get; set; }
